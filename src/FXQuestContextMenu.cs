@@ -99,16 +99,7 @@ public class FXQuestContextMenu
                         GUI.enabled = shouldEnable; //enable button click
                         if (GUI.Button(new Rect(positionRectAlt), "Scaler"))
                         {
-                            // The window gets the first selected object, which may differ from the
-                            // row whose button was clicked.
-                            if(Selection.objects.Length > 0)
-                            {
-                                FXQuestScaler.ShowWindow((GameObject)Selection.objects[0]);
-                            }
-                            else
-                            {
-                                FXQuestScaler.ShowWindow();
-                            }
+                            FXQuestScaler.ShowWindow(gameObject);
                         }
                         // GUI.enabled is shared GUI state, so it is restored before other rows
                         // draw.

@@ -861,14 +861,14 @@ public class FXQuestScaler : EditorWindow{
 		serializedObject.FindProperty("VelocityModule.y.scalar").floatValue = PSInfo.VelocityModule_y_scalar*_scaleMultiplier;
 		serializedObject.FindProperty("VelocityModule.z.scalar").floatValue = PSInfo.VelocityModule_z_scalar*_scaleMultiplier;
 		
-		scaleCurve(PSInfo.VelocityModule_x_minCurve, serializedObject.FindProperty("VelocityModule.x.minCurve").animationCurveValue);
-		scaleCurve(PSInfo.VelocityModule_x_maxCurve, serializedObject.FindProperty("VelocityModule.x.maxCurve").animationCurveValue);
+		scaleCurve(PSInfo.VelocityModule_x_minCurve, serializedObject.FindProperty("VelocityModule.x.minCurve"));
+		scaleCurve(PSInfo.VelocityModule_x_maxCurve, serializedObject.FindProperty("VelocityModule.x.maxCurve"));
 
-		scaleCurve(PSInfo.VelocityModule_y_minCurve, serializedObject.FindProperty("VelocityModule.y.minCurve").animationCurveValue);
-		scaleCurve(PSInfo.VelocityModule_y_maxCurve, serializedObject.FindProperty("VelocityModule.y.maxCurve").animationCurveValue);
+		scaleCurve(PSInfo.VelocityModule_y_minCurve, serializedObject.FindProperty("VelocityModule.y.minCurve"));
+		scaleCurve(PSInfo.VelocityModule_y_maxCurve, serializedObject.FindProperty("VelocityModule.y.maxCurve"));
 		
-		scaleCurve(PSInfo.VelocityModule_z_minCurve, serializedObject.FindProperty("VelocityModule.z.minCurve").animationCurveValue);
-		scaleCurve(PSInfo.VelocityModule_z_maxCurve, serializedObject.FindProperty("VelocityModule.z.maxCurve").animationCurveValue);
+		scaleCurve(PSInfo.VelocityModule_z_minCurve, serializedObject.FindProperty("VelocityModule.z.minCurve"));
+		scaleCurve(PSInfo.VelocityModule_z_maxCurve, serializedObject.FindProperty("VelocityModule.z.maxCurve"));
 
 
 		serializedObject.FindProperty("ClampVelocityModule.x.scalar").floatValue = PSInfo.ClampVelocityModule_x_scalar*_scaleMultiplier;
@@ -877,43 +877,48 @@ public class FXQuestScaler : EditorWindow{
 		serializedObject.FindProperty("ClampVelocityModule.magnitude.scalar").floatValue = PSInfo.ClampVelocityModule_magnitude_scalar*_scaleMultiplier;
 
 		
-		scaleCurve(PSInfo.ClampVelocityModule_x_minCurve, serializedObject.FindProperty("ClampVelocityModule.x.minCurve").animationCurveValue);
-		scaleCurve(PSInfo.ClampVelocityModule_x_maxCurve, serializedObject.FindProperty("ClampVelocityModule.x.maxCurve").animationCurveValue);
+		scaleCurve(PSInfo.ClampVelocityModule_x_minCurve, serializedObject.FindProperty("ClampVelocityModule.x.minCurve"));
+		scaleCurve(PSInfo.ClampVelocityModule_x_maxCurve, serializedObject.FindProperty("ClampVelocityModule.x.maxCurve"));
 		
-		scaleCurve(PSInfo.ClampVelocityModule_y_minCurve, serializedObject.FindProperty("ClampVelocityModule.y.minCurve").animationCurveValue);
-		scaleCurve(PSInfo.ClampVelocityModule_y_maxCurve, serializedObject.FindProperty("ClampVelocityModule.y.maxCurve").animationCurveValue);
+		scaleCurve(PSInfo.ClampVelocityModule_y_minCurve, serializedObject.FindProperty("ClampVelocityModule.y.minCurve"));
+		scaleCurve(PSInfo.ClampVelocityModule_y_maxCurve, serializedObject.FindProperty("ClampVelocityModule.y.maxCurve"));
 		
-		scaleCurve(PSInfo.ClampVelocityModule_z_minCurve, serializedObject.FindProperty("ClampVelocityModule.z.minCurve").animationCurveValue);
-		scaleCurve(PSInfo.ClampVelocityModule_z_maxCurve, serializedObject.FindProperty("ClampVelocityModule.z.maxCurve").animationCurveValue);
+		scaleCurve(PSInfo.ClampVelocityModule_z_minCurve, serializedObject.FindProperty("ClampVelocityModule.z.minCurve"));
+		scaleCurve(PSInfo.ClampVelocityModule_z_maxCurve, serializedObject.FindProperty("ClampVelocityModule.z.maxCurve"));
 		
-		scaleCurve(PSInfo.ClampVelocityModule_magnitude_minCurve, serializedObject.FindProperty("ClampVelocityModule.magnitude.minCurve").animationCurveValue);
-		scaleCurve(PSInfo.ClampVelocityModule_magnitude_maxCurve, serializedObject.FindProperty("ClampVelocityModule.magnitude.maxCurve").animationCurveValue);
+		scaleCurve(PSInfo.ClampVelocityModule_magnitude_minCurve, serializedObject.FindProperty("ClampVelocityModule.magnitude.minCurve"));
+		scaleCurve(PSInfo.ClampVelocityModule_magnitude_maxCurve, serializedObject.FindProperty("ClampVelocityModule.magnitude.maxCurve"));
 
 
 		serializedObject.FindProperty("ForceModule.x.scalar").floatValue = PSInfo.ForceModule_x_scalar*_scaleMultiplier;
 		serializedObject.FindProperty("ForceModule.y.scalar").floatValue = PSInfo.ForceModule_y_scalar*_scaleMultiplier;
 		serializedObject.FindProperty("ForceModule.z.scalar").floatValue = PSInfo.ForceModule_z_scalar*_scaleMultiplier;
 		
-		scaleCurve(PSInfo.ForceModule_x_minCurve, serializedObject.FindProperty("ForceModule.x.minCurve").animationCurveValue);
-		scaleCurve(PSInfo.ForceModule_x_maxCurve, serializedObject.FindProperty("ForceModule.x.maxCurve").animationCurveValue);
+		scaleCurve(PSInfo.ForceModule_x_minCurve, serializedObject.FindProperty("ForceModule.x.minCurve"));
+		scaleCurve(PSInfo.ForceModule_x_maxCurve, serializedObject.FindProperty("ForceModule.x.maxCurve"));
 		
-		scaleCurve(PSInfo.ForceModule_y_minCurve, serializedObject.FindProperty("ForceModule.y.minCurve").animationCurveValue);
-		scaleCurve(PSInfo.ForceModule_y_maxCurve, serializedObject.FindProperty("ForceModule.y.maxCurve").animationCurveValue);
+		scaleCurve(PSInfo.ForceModule_y_minCurve, serializedObject.FindProperty("ForceModule.y.minCurve"));
+		scaleCurve(PSInfo.ForceModule_y_maxCurve, serializedObject.FindProperty("ForceModule.y.maxCurve"));
 		
-		scaleCurve(PSInfo.ForceModule_z_minCurve, serializedObject.FindProperty("ForceModule.z.minCurve").animationCurveValue);
-		scaleCurve(PSInfo.ForceModule_z_maxCurve, serializedObject.FindProperty("ForceModule.z.maxCurve").animationCurveValue);
+		scaleCurve(PSInfo.ForceModule_z_minCurve, serializedObject.FindProperty("ForceModule.z.minCurve"));
+		scaleCurve(PSInfo.ForceModule_z_maxCurve, serializedObject.FindProperty("ForceModule.z.maxCurve"));
 
 		serializedObject.ApplyModifiedProperties();
 		
 	}
 	/// <summary>
-	/// Scales each key value of the curve from the key at the same index in the original curve, so
-	/// both curves are expected to have the same number of keys.
+	/// Scales each key value of the property's curve from the key at the same index in the original
+	/// curve, so both curves are expected to have the same number of keys. The curve and its keys
+	/// are copies, so the scaled keys go back into the curve and the curve into its property.
 	/// </summary>
-	void scaleCurve(AnimationCurve originalCurve, AnimationCurve curve){
-		for(int i = 0; i < curve.keys.Length; i++) {
-			curve.keys[i].value = originalCurve.keys[i].value*_scaleMultiplier;
+	void scaleCurve(AnimationCurve originalCurve, SerializedProperty property){
+		AnimationCurve curve = property.animationCurveValue;
+		Keyframe[] keys = curve.keys;
+		for(int i = 0; i < keys.Length; i++) {
+			keys[i].value = originalCurve.keys[i].value*_scaleMultiplier;
 		}
+		curve.keys = keys;
+		property.animationCurveValue = curve;
 	}
 	void scaleCurve(AnimationCurve curve){
 		for(int i = 0; i < curve.keys.Length; i++) {
