@@ -115,7 +115,10 @@ public class ScalerTests
         GameObject sparks = NewSystem("Sparks", fire);
         GameObject embers = NewSystem("Embers", sparks);
 
-        EditorHost.Select(smoke, new GameObject("Plain"), Folder(), sparks, fire);
+        Object folder = Folder();
+        File.WriteAllText("Assets/FX Quest/Icon.png", "");
+        Object asset = AssetDatabase.LoadAssetAtPath("Assets/FX Quest/Icon.png", typeof(Texture));
+        EditorHost.Select(smoke, new GameObject("Plain"), folder, asset, sparks, fire);
         Assert.Contains("name\n   Fire\n   Smoke\nloop\nyes\nno\n", Window());
         Rescale(2);
         Assert.Equal(new[] { 2f, 2f, 2f }, new[] { Size(fire), Size(sparks), Size(embers) });
