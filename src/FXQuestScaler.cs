@@ -35,8 +35,7 @@ public class FXQuestScaler : EditorWindow{
 		// something to capture.
 		if(Selection.objects.Length == 0)
 		{
-			Selection.objects = new Object[1];
-			Selection.objects.SetValue(pGameObject,0);
+			Selection.objects = new Object[]{pGameObject};
 		}
 
 		ShowWindow();
@@ -462,7 +461,7 @@ public class FXQuestScaler : EditorWindow{
 			
 			EditorGUILayout.BeginVertical();
 			
-			GUIStyle tempTextStyle = EditorStyles.label;
+			GUIStyle tempTextStyle = new GUIStyle(EditorStyles.label);
 			
 			EditorStyles.label.alignment = TextAnchor.MiddleCenter;
 			EditorGUILayout.LabelField("name",EditorStyles.label);
@@ -488,7 +487,7 @@ public class FXQuestScaler : EditorWindow{
 		
 			EditorGUILayout.BeginVertical();
 
-			tempTextStyle = EditorStyles.label;
+			tempTextStyle = new GUIStyle(EditorStyles.label);
 		
 		
 		

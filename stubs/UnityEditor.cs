@@ -55,8 +55,9 @@ namespace UnityEditor
 
     public static class Selection
     {
-        // The array that was set, so that filling it in place selects its objects.
-        public static Object[] objects { get; set; } = new Object[0];
+        // As in the editor, the getter hands out a copy: only setting the array changes the selection.
+        static Object[] selected = new Object[0];
+        public static Object[] objects { get { return (Object[])selected.Clone(); } set { selected = value; } }
 
         public static GameObject[] gameObjects { get { return objects.OfType<GameObject>().ToArray(); } }
     }

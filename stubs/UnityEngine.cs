@@ -227,6 +227,10 @@ namespace UnityEngine
     public class GUIStyle
     {
         public TextAnchor alignment;
+
+        public GUIStyle() { }
+
+        public GUIStyle(GUIStyle other) { alignment = other.alignment; }
     }
 
     public class GUILayoutOption { }

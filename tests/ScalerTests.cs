@@ -119,7 +119,10 @@ public class ScalerTests
         File.WriteAllText("Assets/FX Quest/Icon.png", "");
         Object asset = AssetDatabase.LoadAssetAtPath("Assets/FX Quest/Icon.png", typeof(Texture));
         EditorHost.Select(smoke, new GameObject("Plain"), folder, asset, sparks, fire);
+        EditorStyles.label.alignment = TextAnchor.MiddleLeft;
         Assert.Contains("name\n   Fire\n   Smoke\nloop\nyes\nno\n", Window());
+        // The list's alignments are undone, as the label style is shared by every window.
+        Assert.Equal(TextAnchor.MiddleLeft, EditorStyles.label.alignment);
         Rescale(2);
         Assert.Equal(new[] { 2f, 2f, 2f }, new[] { Size(fire), Size(sparks), Size(embers) });
 
