@@ -108,7 +108,7 @@ public class FXQuestScaler : EditorWindow{
 					// nested systems.
 					if(!IsAlreadyInList){
 						ParticleInfo pi = new ParticleInfo();
-						GetParticeInfo(pi, particles, null);
+						GetParticleInfo(pi, particles, null);
 
 						pi.m_Selected =true; 
 						ParentParticleList.Add(pi); 
@@ -161,7 +161,7 @@ public class FXQuestScaler : EditorWindow{
 		// Iterates backwards so RemoveAt doesn't shift entries that haven't been checked yet.
 		for(int i = ParentParticleList.Count-1; i >= 0; i--)
 		{	
-			bool HasTheItemBeenUnselect = false;
+			bool IsTheItemStillSelected = false;
 
 			foreach(Object item in Selection.objects)
 			{
@@ -180,12 +180,12 @@ public class FXQuestScaler : EditorWindow{
 				if (particles)
 				{  
 					if(ParentParticleList[i].m_GameObject == particles.gameObject ){
-						HasTheItemBeenUnselect = true;
+						IsTheItemStillSelected = true;
 						break;
 					}
 				}
 			}
-			if(!HasTheItemBeenUnselect){
+			if(!IsTheItemStillSelected){
 				RemoveChildParticleList(ParentParticleList[i].m_GameObject);
 				ParentParticleList.RemoveAt(i);
 			}
@@ -265,16 +265,16 @@ public class FXQuestScaler : EditorWindow{
 			}
 			if(!IsAlreadyInList){
 				ParticleInfo pi = new ParticleInfo();
-				GetParticeInfo(pi, particlesSys, MostParentObject);
+				GetParticleInfo(pi, particlesSys, MostParentObject);
 				ChildParticleList.Add(pi);
 			}
 		} 
 		
 		foreach(Transform child in trans){
 			
-			ParticleSystem particlesSysX = child.GetComponent<ParticleSystem>();
+			ParticleSystem childParticlesSys = child.GetComponent<ParticleSystem>();
 			
-			if( particlesSysX != null )  
+			if( childParticlesSys != null )  
 			{  
 				RecursiveAddChildParticle( child  ,MostParentObject);
 			} 
@@ -651,13 +651,13 @@ public class FXQuestScaler : EditorWindow{
 							if (exists)
 							{
 								var dialogResult = EditorUtility.DisplayDialogComplex("Are you sure?",
-							                                                      string.Empty + go.gameObject.name + ".prefab already exists. Do you want to overwrite it?",
+							                                                      string.Empty + go.name + ".prefab already exists. Do you want to overwrite it?",
 							                                                      "Yes",
 							                                                      "No", "Cancel");
 								switch (dialogResult)
 								{
 								case 0: // Yes
-									CreateNew(go.gameObject, "Assets/" + localPath + go.gameObject.name + ".prefab");
+									CreateNew(go, "Assets/" + localPath + go.name + ".prefab");
 									break;
 								case 1: // No
 									break;
@@ -671,7 +671,7 @@ public class FXQuestScaler : EditorWindow{
 							}
 							else
 							{
-								CreateNew(go.gameObject, "Assets/" + localPath + go.gameObject.name + ".prefab");
+								CreateNew(go, "Assets/" + localPath + go.name + ".prefab");
 							}
 						}
 					}
@@ -758,19 +758,19 @@ public class FXQuestScaler : EditorWindow{
 	/// and the root object for children. Module settings are read through serialized property paths
 	/// because they aren't exposed through the ParticleSystem API used here.
 	/// </summary>
-	static ParticleInfo GetParticeInfo(ParticleInfo store, ParticleSystem __particles, GameObject ParentGameObject){
+	static ParticleInfo GetParticleInfo(ParticleInfo store, ParticleSystem particles, GameObject ParentGameObject){
 		
-		SerializedObject serializedObject = new SerializedObject(__particles);
+		SerializedObject serializedObject = new SerializedObject(particles);
 		
-		store.m_OriginalName = __particles.gameObject.name;
-		store.m_GameObject = __particles.gameObject;
+		store.m_OriginalName = particles.gameObject.name;
+		store.m_GameObject = particles.gameObject;
 		store.m_ParentGameObject = ParentGameObject;
 		
-		store.LocalPosition = __particles.transform.localPosition;
+		store.LocalPosition = particles.transform.localPosition;
 		
-		store.startSize = __particles.startSize;
-		store.gravityModifier = __particles.gravityModifier;
-		store.startSpeed = __particles.startSpeed;
+		store.startSize = particles.startSize;
+		store.gravityModifier = particles.gravityModifier;
+		store.startSpeed = particles.startSpeed;
 		
 		store.ShapeModule_boxX = serializedObject.FindProperty("ShapeModule.boxX").floatValue;
 		store.ShapeModule_boxY = serializedObject.FindProperty("ShapeModule.boxY").floatValue;
