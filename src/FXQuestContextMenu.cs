@@ -30,14 +30,14 @@ public class FXQuestContextMenu
             return;
         }
 
-        int buttonWidth = 16;
+        int iconWidth = 16;
 
         Rect positionRect = selectionRect;
         // Icons start at the row's right edge and step left 16 each. With x=0 and width=200, the
         // first sits at 184 and the next at 168.
-        positionRect.x = selectionRect.x + selectionRect.width - 16;
+        positionRect.x = selectionRect.x + selectionRect.width - iconWidth;
         positionRect.y = selectionRect.y - 1;
-        positionRect.width  = buttonWidth;
+        positionRect.width  = iconWidth;
         positionRect.height = 16;
 
         foreach (Component component in gameObject.GetComponents<Component>())
@@ -78,26 +78,24 @@ public class FXQuestContextMenu
             ParticleSystem particleSystem = gameObject.GetComponent<ParticleSystem>();
             if (particleSystem != null)
             {
-                int buttonWidthAlt = 44;
-                Rect positionRectAlt = selectionRect;
+                int scalerButtonWidth = 44;
+                Rect scalerButtonRect = selectionRect;
                 // The button sits left of one icon slot. With x=0 and width=200 it spans 140 to
                 // 184.
-                positionRectAlt.x = selectionRect.x + selectionRect.width - (buttonWidthAlt + buttonWidth);
-                positionRectAlt.y = selectionRect.y - 1;
-                positionRectAlt.width  = buttonWidthAlt;
-                positionRectAlt.height = 16;
+                scalerButtonRect.x = selectionRect.x + selectionRect.width - (scalerButtonWidth + iconWidth);
+                scalerButtonRect.y = selectionRect.y - 1;
+                scalerButtonRect.width  = scalerButtonWidth;
+                scalerButtonRect.height = 16;
 
                 // Only effects with no ParticleSystem ancestor get the button, so nested
                 // sub-emitters never show it.
                 bool isRoot = IsSelectedObjectRootOfParticle(gameObject);
-                bool shouldEnable = true;
                 if (isRoot)
                 {
-                    ParticleSystem particleSystemComponent = gameObject.GetComponent<ParticleSystem>();
-                    if(particleSystemComponent)
+                    if(particleSystem)
                     {
-                        GUI.enabled = shouldEnable; //enable button click
-                        if (GUI.Button(new Rect(positionRectAlt), "Scaler"))
+                        GUI.enabled = true; //enable button click
+                        if (GUI.Button(scalerButtonRect, "Scaler"))
                         {
                             FXQuestScaler.ShowWindow(gameObject);
                         }
